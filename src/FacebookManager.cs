@@ -41,7 +41,7 @@ public class FacebookManager : MonoBehaviour
     private IEnumerator AutoLogin()
     {
         // Checks once a second, calling Init again each time, until the SDK reports initialized.
-        // It then only reports activation and never logs in.
+        // It then reports activation and logs in.
         yield return new WaitForSeconds(1f);
 
         if (!FB.IsInitialized)
@@ -50,7 +50,10 @@ public class FacebookManager : MonoBehaviour
             StartCoroutine(AutoLogin());
         }
         else
+        {
             FB.ActivateApp();
+            InitCallback();
+        }
     }
     private void InitCallback()
     {

@@ -138,16 +138,17 @@ public class Management : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            // Escape quits the app only when remote config enables the quit ad and an ad is ready.
-            // Otherwise the key does nothing.
+            // Escape quits the app, showing the quit ad first when remote config enables it and an
+            // ad is ready.
             bool quitAds = RemoteConfigController.GetInstance()._QuitAds;
 
             if (quitAds && MyAdvertisement.instance.IsReadySkip())
             {
                 MyAdvertisement.instance.ShowAdUnit();
                 tracking.FB_NormalAdsTracking("QuitGame");
-                Application.Quit();
             }
+
+            Application.Quit();
         }
     }
 
@@ -241,6 +242,8 @@ public class Management : MonoBehaviour
         characterSelect = index;
 
         Database.instance.CharacterSelect = characterSelect;
+        weaponUnlock  = Database.instance.WeaponUnlock;
+        weaponSellOff = Database.instance.WeaponSellOff;
         // WeaponSelect is a single stored value shared across characters, not one per booth.
         weaponSelected = Database.instance.WeaponSelect;
 
@@ -444,9 +447,8 @@ public class Management : MonoBehaviour
     {
         if (MyAdvertisement.instance.IsReady())
         {
-            // A completed rewarded ad revives the player. The other callback cancels pending
-            // Invoke calls on this object.
-            MyAdvertisement.instance.ShowReward(ReviveDone, CancelInvoke);
+            // A completed rewarded ad revives the player; otherwise the run ends as with No thanks.
+            MyAdvertisement.instance.ShowReward(ReviveDone, CancelRevive);
             tracking.GA_ReviveTracking(ZombieSpawn.instance.CurrentDifficult, "OK");
         }
     }
@@ -552,9 +554,9 @@ public class Management : MonoBehaviour
         shopButton.SetActive(value);
         replayButton.SetActive(value);
 
-        if (MyAdvertisement.instance.IsReadySkip())
+        if (MyAdvertisement.instance.IsReady())
         {
-            // Double blood is offered only when a skippable ad is ready and the run earned blood.
+            // Double blood is offered only when a rewarded ad is ready and the run earned blood.
             if (blood > 0)
             {
                 doubleBlood.SetActive(value);
@@ -807,6 +809,11 @@ public class Management : MonoBehaviour
 
     public void Rating(int value)
     {
+        if (isRated)
+        {
+            return;
+        }
+
         isRated = true;
 
         // Stars up to the chosen value animate, so value must not exceed
@@ -829,8 +836,8 @@ public class Management : MonoBehaviour
     
     public void CloseRating()
     {
-        // Once any star was tapped, this returns without closing the popup.
-        if (isRated)
+        // The popup closes once, by Later or a second after a star tap, whichever comes first.
+        if (!ratingPopup.activeSelf)
         {
             return;
         }
@@ -909,8 +916,8 @@ public class Management : MonoBehaviour
     public void BuyWeapon()
     {
         int currentBlood = Database.instance.Blood;
-        // The balance check and deduction use the attribute price as stored.
-        int price = booth[characterSelect].equipment.attribute[weaponSelecting].price;
+        // The balance check and deduction use the price the shop shows, discounted or not.
+        int price = int.Parse(priceText.text);
 
         if (currentBlood < price)
         {
