@@ -71,9 +71,9 @@ public abstract class GameTest : IDisposable
     protected static bool Online { set => Proxy.Online = value; }
 
     // The player's saved data as Database stores it, the same for the four characters.
-    protected static string Data(bool tutorial = true, int blood = 0, int score = 0, int character = 0, string unlock = "[0]", string sellOff = "[]") =>
+    protected static string Data(bool tutorial = true, int blood = 0, int score = 0, int character = 0, int weapon = 0, string unlock = "[0]", string sellOff = "[]") =>
         "{\"tutorial\":" + tutorial.ToString().ToLower() + ",\"blood\":" + blood + ",\"score\":" + score + ",\"characterSelect\":" + character +
-        ",\"character\":[" + string.Join(",", Enumerable.Repeat("{\"balance\":0,\"weaponSelect\":0,\"weaponUnlock\":" + unlock + ",\"weaponSellOff\":" + sellOff + "}", 4)) + "]}";
+        ",\"character\":[" + string.Join(",", Enumerable.Repeat("{\"balance\":0,\"weaponSelect\":" + weapon + ",\"weaponUnlock\":" + unlock + ",\"weaponSellOff\":" + sellOff + "}", 4)) + "]}";
 
     protected string Setting(string name, string json)
     {

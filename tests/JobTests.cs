@@ -58,6 +58,8 @@ public class JobTests : GameTest
             }
         }
         Assert.Equal(5, taps);
+        Assert.Equal(new[] { "Zombie(Clone)", "Zombie Slide(Clone)", "Zombie Knockback(Clone)" },
+            Engine.Objects.Where(o => o.GetComponent<Zombie>() != null && o.name.EndsWith("(Clone)")).Select(o => o.name));
         Assert.True(Database.instance.Tutorial);
         Assert.Contains("Notification: Tutorial Complete. Unlock all character !", Commands.Screen());
         var screen = WaitFor("[StartPanel]");
