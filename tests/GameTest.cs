@@ -66,7 +66,11 @@ public abstract class GameTest : IDisposable
         Console.SetOut(Out);
     }
 
-    public void Dispose() => Console.SetOut(console);
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        Directory.Delete(Folder, true);
+    }
 
     protected static bool Online { set => Proxy.Online = value; }
 
@@ -95,9 +99,11 @@ public abstract class GameTest : IDisposable
         return screen;
     }
 
+    // Remote config saves its values from another thread; discount_price is the last key it sets before it saves.
     protected static void Settle()
     {
         for (int i = 0; i < 300 && !PlayerPrefs.HasKey("discount_price"); i++) Thread.Sleep(10);
+        Thread.Sleep(50);
     }
 
     protected static string Run(string command) => Commands.Run(command);

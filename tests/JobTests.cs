@@ -14,6 +14,7 @@ public class JobTests : GameTest
     public void Start_SplashWalksThenOpensTheGameOnTheStartPanel()
     {
         SceneManager.LoadScene("Splash");
+        Settle();
         Run("wait 0");
         Assert.Equal("Walk", ((Animator)Field(Object.FindObjectOfType<Splash>(), "zombieLoading")).stateName);
         Assert.DoesNotContain("StartPanel", Run("wait 1.5"));
