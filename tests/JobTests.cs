@@ -78,6 +78,11 @@ public class JobTests : GameTest
         int blood = int.Parse(management.currentBlood.text);
         Assert.Equal(11, blood);
         Assert.Equal(blood * 3, int.Parse(management.currentScore.text));
+        var dead = Engine.Objects.First(o => o.name == "Zombie(Clone)" && !o.activeSelf).GetComponent<Zombie>();
+        for (int i = 0; i < 600 && !dead.gameObject.activeSelf; i++) Run("wait 0");
+        Assert.Equal(1, (int)Field(dead, "currentHealth"));
+        Assert.Equal(System.Math.Sign(dead.transform.position.x), (int)Field(dead, "bothDirection"));
+        Assert.True(System.Math.Abs(dead.transform.position.x) > 12);
         WaitFor("hp=4");
         Assert.Equal(0.8f, management.healthFillBar.fillAmount);
     }
@@ -85,18 +90,22 @@ public class JobTests : GameTest
     [Fact]
     public void Skills_FireOnTheirCooldownAndTheWeaponSkillFreezesTheZombies()
     {
-        Load(Data());
+        Load(Data(character: 2));
         Run("press Play");
         Run("wait 1");
         Assert.True(Management.instance.uniqueSkillCooldown.fillAmount < 1);
         Fight(12);
         Assert.Contains("♪ Unique Skill", Out.ToString());
         Assert.DoesNotContain("♪ Weapon Skill", Out.ToString());
+        Assert.Contains(Engine.Objects, o => o.name == "Shield FX(Clone)" && !o.activeSelf);
         Fight(8);
         Assert.Contains("♪ Weapon Skill", Out.ToString());
         Assert.True(Management.instance.GetSlowDown);
         Assert.Equal(80, Management.instance.SlowDownEffective);
         Assert.Equal("Frozen Fade In", Management.instance.frozenScreenAnimator.stateName);
+        var wave = Object.FindObjectOfType<Player>().slowEffect;
+        Assert.False(wave.activeSelf);
+        Assert.True(wave.transform.localScale.x > 5);
     }
 
     [Fact]
