@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        internal class Invocation { public Behaviour owner; public string method; public double due; public Action action; }
+        internal class Invocation { public Behaviour owner; public string method; public double due; }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> toDestroy = new List<Object>();
@@ -44,11 +44,7 @@ namespace UnityEngine
                 if (!c.done && c.Ready()) Advance(c);
             coroutines.RemoveAll(c => c.done);
             foreach (var i in invokes.ToArray())
-                if (i.due <= Time.now + 1e-6 && invokes.Remove(i))
-                {
-                    if (i.action != null) i.action();
-                    else if (i.owner) Send(i.owner, i.method);
-                }
+                if (i.due <= Time.now + 1e-6 && invokes.Remove(i) && i.owner) Send(i.owner, i.method);
             foreach (var b in Behaviours()) if (b is Animator a && b.enabledCalled) a.Advance();
             foreach (var b in Behaviours()) if (b.enabledCalled && b.started) Send(b, "LateUpdate");
             Triggers();
@@ -295,7 +291,7 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -316,9 +312,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine(message);
         public static void LogError(object message) => Console.Error.WriteLine(message);
-        public static void LogException(Exception exception) => Console.Error.WriteLine(exception);
     }
 }
 

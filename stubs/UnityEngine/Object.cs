@@ -24,7 +24,6 @@ namespace UnityEngine
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static void Destroy(Object obj) { if (obj) Engine.toDestroy.Add(obj); }
-        public static void Destroy(Object obj, float t) { if (obj) Engine.invokes.Add(new Engine.Invocation { due = Time.time + t, action = () => Destroy(obj) }); }
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -36,33 +35,18 @@ namespace UnityEngine
             Engine.objects.Where(g => !g.destroyed && g.activeInHierarchy)
                 .SelectMany(g => g.components.Cast<Object>().Prepend(g)).OfType<T>().ToArray();
 
-        public static Object Instantiate(Object original) => Clone(original, null, false);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, false, position, rotation);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false);
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
 
-        static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position = null, Quaternion? rotation = null)
+        static Object Clone(Object original, Vector3 position, Quaternion rotation)
         {
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            var source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source is null)
-            {
-                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                map[original] = copy;
-                CopyFields(original, copy, original.GetType(), map);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            var source = original as GameObject ?? ((Component)original).gameObject;
             var root = CloneTree(source, map);
             root.name = source.name + "(Clone)";
             foreach (var pair in map.ToArray())
                 if (pair.Key is Component from && from is not Transform) CopyFields(from, pair.Value, from.GetType(), map);
-            if (parent) root.transform.SetParentQuiet(parent, worldStays);
-            if (position.HasValue) root.transform.position = position.Value;
-            if (rotation.HasValue) root.transform.rotation = rotation.Value;
+            root.transform.position = position;
+            root.transform.rotation = rotation;
             Engine.Refresh(root);
             return (Object)map[original];
         }
@@ -161,7 +145,6 @@ namespace UnityEngine
             active = value;
             Engine.Refresh(this);
         }
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
@@ -205,7 +188,6 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public override string name { get => gameObject?.name; set => gameObject.name = value; }
-        public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
@@ -216,7 +198,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform _parent;
@@ -255,7 +237,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => _parent?.children.IndexOf(this) ?? 0;
         public void SetSiblingIndex(int index)
         {
             if (_parent is null) return;
@@ -265,8 +246,6 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public void Translate(Vector3 translation) => position += translation;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
     public class RectTransform : Transform
@@ -276,7 +255,6 @@ namespace UnityEngine
             get => localPosition;
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
-        public Vector2 sizeDelta { get; set; }
     }
 
     public class Behaviour : Component
@@ -287,7 +265,6 @@ namespace UnityEngine
             get => on;
             set { if (on == value) return; on = value; Engine.Sync(this); }
         }
-        public bool isActiveAndEnabled => enabledCalled;
     }
 
     public class MonoBehaviour : Behaviour
@@ -306,7 +283,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time });
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == (object)this);
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-        public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.owner == (object)this && i.method == methodName);
         public static void print(object message) => Debug.Log(message);
     }
 

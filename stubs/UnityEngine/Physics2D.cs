@@ -14,7 +14,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 size { get; set; } = new Vector2(1, 1);
         public override Bounds bounds
         {
             get
@@ -30,16 +30,10 @@ namespace UnityEngine
 
     public sealed class Rigidbody2D : Component
     {
-        public Vector2 velocity { get; set; }
-        public float mass { get; set; } = 1;
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) { }
         public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) { }
     }
 
-    public class HingeJoint2D : Behaviour
-    {
-        public Rigidbody2D connectedBody { get; set; }
-    }
+    public class HingeJoint2D : Behaviour { }
 
     public struct LayerMask
     {
@@ -48,7 +42,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int mask) => new LayerMask { value = mask };
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
         public static int GetMask(params string[] layerNames) =>
             layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }

@@ -47,8 +47,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
         public static void SetString(string key, string value) => Set(key, value);
         public static bool HasKey(string key) { lock (gate) return Data().ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (gate) { Data().Remove(key); Write(); } }
-        public static void DeleteAll() { lock (gate) { Data().Clear(); Write(); } }
         public static void Save() { lock (gate) { Data(); Write(); } }
     }
 
@@ -68,20 +66,17 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
-        public string url { get; }
         public string text { get; } = "";
         public string error { get; }
-        public byte[] bytes { get; } = new byte[0];
         public Texture2D texture { get; }
         public bool isDone => true;
 
         public WWW(string url) : this(url, null) { }
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             try
             {
                 var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
@@ -93,7 +88,6 @@ namespace UnityEngine
                     error = (int)response.StatusCode + " " + response.ReasonPhrase;
                     return;
                 }
-                bytes = body;
                 text = System.Text.Encoding.UTF8.GetString(body);
                 bool png = body.Length >= 24 && body[1] == 'P' && body[2] == 'N' && body[3] == 'G';
                 texture = png ? new Texture2D(BigEndian(body, 16), BigEndian(body, 20)) : new Texture2D(8, 8);
@@ -105,6 +99,5 @@ namespace UnityEngine
         }
 
         static int BigEndian(byte[] b, int i) => b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
-        public void Dispose() { }
     }
 }

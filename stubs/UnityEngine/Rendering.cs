@@ -29,9 +29,7 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public Vector2 size { get; set; } = Vector2.one;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
+        public Vector2 size { get; set; } = new Vector2(1, 1);
     }
 
     public class LineRenderer : Renderer
@@ -43,8 +41,6 @@ namespace UnityEngine
             get => positions.Length;
             set => Array.Resize(ref positions, Math.Max(0, value));
         }
-        public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
         public void SetPositions(Vector3[] points) => Array.Copy(points, positions, Math.Min(points.Length, positions.Length));
     }
 
@@ -58,8 +54,6 @@ namespace UnityEngine
     public class AnimationCurve
     {
         readonly List<Keyframe> list = new List<Keyframe>();
-        public Keyframe[] keys => list.ToArray();
-        public int length => list.Count;
         public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
         public int AddKey(Keyframe key)
         {
@@ -74,10 +68,8 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         float duration = 5;
-        public bool isPlaying { get; private set; }
         public MainModule main => new MainModule(this);
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
 
         public struct MainModule
         {
@@ -156,11 +148,6 @@ namespace UnityEngine
     {
         public bool mute { get; set; }
         public float volume { get; set; } = 1;
-        public bool loop { get; set; }
-        public AudioClip clip { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1);
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
@@ -186,7 +173,6 @@ namespace UnityEngine.U2D
         readonly Sprite[] sprites;
         // Not Unity API: the host hands the atlas its sprites.
         public SpriteAtlas(params Sprite[] sprites) { this.sprites = sprites; }
-        public int spriteCount => sprites.Length;
         public Sprite GetSprite(string name) => sprites.FirstOrDefault(s => s && s.name == name);
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
 }
@@ -42,7 +40,6 @@ namespace UnityEngine.UI
     {
         public class ButtonClickedEvent : Events.UnityEvent { }
         [System.NonSerialized] ButtonClickedEvent clicked;
-        public bool interactable { get; set; } = true;
         public ButtonClickedEvent onClick { get => clicked ??= new ButtonClickedEvent(); set => clicked = value; }
     }
 }
