@@ -131,6 +131,18 @@ public abstract class GameTest : IDisposable
         return screen;
     }
 
+    // Presses a browsing button that many times, letting each scroll settle; returns the last screen.
+    protected static string Browse(string button, int times)
+    {
+        var screen = Commands.Screen();
+        for (int i = 0; i < times; i++)
+        {
+            Run("press " + button);
+            screen = Run("wait 0.5");
+        }
+        return screen;
+    }
+
     protected static object Field(object target, string name) =>
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 

@@ -184,10 +184,8 @@ public class JobTests : GameTest
         screen = Run("drag Weapons1 -120");
         Assert.Equal("Sword 2", Line(screen, "Description"));
         Assert.Equal("100", Line(screen, "Price"));
-        Run("press PrevWeapon");
-        Assert.Equal("Sword 3", Line(Run("wait 0.5"), "Description"));
-        Run("press NextWeapon");
-        Assert.Equal("Sword 2", Line(Run("wait 0.5"), "Description"));
+        Assert.Equal("Sword 3", Line(Browse("PrevWeapon", 1), "Description"));
+        Assert.Equal("Sword 2", Line(Browse("NextWeapon", 1), "Description"));
         Assert.Equal("900", Line(Run("press Buy"), "TotalBlood"));
         Assert.StartsWith("[StartPanel]", Run("press CloseShop"));
         Assert.Equal(1, Database.instance.CharacterSelect);
@@ -209,8 +207,7 @@ public class JobTests : GameTest
         Assert.StartsWith("[ShopPanel]", Run("press WatchSale"));
         Assert.Contains("[ad] rewarded video", Out.ToString());
         Assert.Equal(new[] { weapon }, Database.instance.WeaponSellOff);
-        for (int i = 0; i < weapon; i++) screen = Run("press PrevWeapon") == "" ? "" : Run("wait 0.5");
-        Assert.Equal(price.ToString(), Line(screen, "Price"));
+        Assert.Equal(price.ToString(), Line(Browse("PrevWeapon", weapon), "Price"));
         Assert.Equal((1000 - price).ToString(), Line(Run("press Buy"), "TotalBlood"));
     }
 
@@ -309,8 +306,7 @@ public class JobTests : GameTest
         WaitFor("ToShop");
         Run("press ToShop");
         Run("press SkipSale");
-        Run("press PrevWeapon");
-        Run("wait 0.5");
+        Browse("PrevWeapon", 1);
         Run("press Buy");
         var log = Out.ToString();
         Assert.Contains("[analytics] Ads_Reward_Revive / State 0 / Cancel / 0", log);
@@ -371,7 +367,11 @@ public class JobTests : GameTest
         Run("press Play");
         Fight(11);
         LightningBolt bolt = null;
-        for (int i = 0; i < 90 && bolt == null; i++) bolt = Run("wait 0") == "" ? null : Object.FindObjectOfType<LightningBolt>();
+        for (int i = 0; i < 90 && bolt == null; i++)
+        {
+            Run("wait 0");
+            bolt = Object.FindObjectOfType<LightningBolt>();
+        }
         Assert.Equal(6, bolt.lineRendererInner.positionCount);
         Run("wait 0.7");
         Assert.False(bolt.gameObject.activeSelf);

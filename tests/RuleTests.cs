@@ -30,19 +30,16 @@ public class RuleTests : GameTest
         Setting("FIREBASE_REMOTE_CONFIG", RemoteConfig);
         Load(Data(blood: 300, sellOff: "[3]"));
         Run("press Shop");
-        string screen = null;
-        for (int i = 0; i < 3; i++) screen = Run("press PrevWeapon") == "" ? "" : Run("wait 0.5");
+        var screen = Browse("PrevWeapon", 3);
         Assert.Equal(("Glove 4", "210"), (Line(screen, "Description"), Line(screen, "Price")));
         Assert.Equal("90", Line(Run("press Buy"), "TotalBlood"));
-        Run("press PrevWeapon");
-        screen = Run("wait 0.5");
-        Assert.Equal("400", Line(screen, "Price"));
+        Assert.Equal("400", Line(Browse("PrevWeapon", 1), "Price"));
         screen = Run("press Buy");
         Assert.Equal("90", Line(screen, "TotalBlood"));
         Assert.Contains("Buy", Line(screen, "buttons"));
         Assert.Equal(new[] { 0, 3 }, Database.instance.WeaponUnlock);
         Run("press Character1");
-        for (int i = 0; i < 3; i++) screen = Run("press PrevWeapon") == "" ? "" : Run("wait 0.5");
+        screen = Browse("PrevWeapon", 3);
         Assert.Equal(("Sword 4", "210"), (Line(screen, "Description"), Line(screen, "Price")));
         Assert.Equal(new[] { 0 }, Database.instance.WeaponUnlock);
     }
