@@ -258,8 +258,8 @@ public static class Scenes
             for (int k = 0; k < 5; k++)
                 UI("Slot" + k, content, typeof(Image)).GetComponent<RectTransform>().anchoredPosition = new Vector2(100 * (k - 2), 0);
             Set(scroll, "itemSpacing", 100f, "scrollSpeed", 20f, "fishEyeRange", 200f, "fishEyeFactor", 1.5f, "content", content);
-            Btn("PrevWeapon", target.transform, () => scroll.Navigation(-1));
-            Btn("NextWeapon", target.transform, () => scroll.Navigation(1));
+            Btn("PrevWeapon", target.transform, () => scroll.Navigation(1));
+            Btn("NextWeapon", target.transform, () => scroll.Navigation(-1));
             target.SetActive(false);
             m.booth[i].targetBooth = target;
             m.booth[i].infinityScroll = scroll;

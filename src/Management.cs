@@ -504,6 +504,7 @@ public class Management : MonoBehaviour
         blur.enabled = false;
 
         booth[characterSelect].player.Revive();
+        booth[characterSelect].player.StartGame();
         gamePanel.SetActive(true);
         ZombieSpawn.instance.NextSpawn();
         
@@ -554,14 +555,8 @@ public class Management : MonoBehaviour
         shopButton.SetActive(value);
         replayButton.SetActive(value);
 
-        if (MyAdvertisement.instance.IsReady())
-        {
-            // Double blood is offered only when a rewarded ad is ready and the run earned blood.
-            if (blood > 0)
-            {
-                doubleBlood.SetActive(value);
-            }
-        }
+        // Double blood is offered only when a rewarded ad is ready and the run earned blood.
+        doubleBlood.SetActive(value && blood > 0 && MyAdvertisement.instance.IsReady());
     }
 
     IEnumerator CountUp(Text text, int value, float time)
@@ -664,6 +659,23 @@ public class Management : MonoBehaviour
 
         bool isBuy      = false;
         bool isSaleOff  = false;
+        bool isLeft     = false;
+
+        // When every weapon from 1 on is unlocked or already discounted, none is left to offer and
+        // the shop opens directly.
+        for (int i = 1; i < booth[characterSelect].equipment.attribute.Length; i++)
+        {
+            if (Array.IndexOf(weaponUnlock, i) < 0 && Array.IndexOf(weaponSellOff, i) < 0)
+            {
+                isLeft = true;
+            }
+        }
+
+        if (!isLeft)
+        {
+            OpenShop();
+            return;
+        }
         
         // This keeps drawing until it finds a weapon for this character that is neither unlocked
         // nor already discounted.

@@ -184,8 +184,8 @@ public class JobTests : GameTest
         screen = Run("drag Weapons1 -120");
         Assert.Equal("Sword 2", Line(screen, "Description"));
         Assert.Equal("100", Line(screen, "Price"));
-        Assert.Equal("Sword 3", Line(Browse("PrevWeapon", 1), "Description"));
-        Assert.Equal("Sword 2", Line(Browse("NextWeapon", 1), "Description"));
+        Assert.Equal("Sword 3", Line(Browse("NextWeapon", 1), "Description"));
+        Assert.Equal("Sword 2", Line(Browse("PrevWeapon", 1), "Description"));
         Assert.Equal("900", Line(Run("press Buy"), "TotalBlood"));
         Assert.StartsWith("[StartPanel]", Run("press CloseShop"));
         Assert.Equal(1, Database.instance.CharacterSelect);
@@ -207,7 +207,7 @@ public class JobTests : GameTest
         Assert.StartsWith("[ShopPanel]", Run("press WatchSale"));
         Assert.Contains("[ad] rewarded video", Out.ToString());
         Assert.Equal(new[] { weapon }, Database.instance.WeaponSellOff);
-        Assert.Equal(price.ToString(), Line(Browse("PrevWeapon", weapon), "Price"));
+        Assert.Equal(price.ToString(), Line(Browse("NextWeapon", weapon), "Price"));
         Assert.Equal((1000 - price).ToString(), Line(Run("press Buy"), "TotalBlood"));
     }
 
@@ -239,7 +239,7 @@ public class JobTests : GameTest
         Assert.Equal(new[] { "Sam 1200", "Kim 800" }, FacebookManager.playerFriends.Select(f => f.userName + " " + f.score));
         Texture picture = null;
         FacebookManager.LoadImgFromID("1002", t => picture = t);
-        Assert.Null(picture);
+        Assert.Equal((60, 60), (picture.width, picture.height));
     }
 
     [Fact]
@@ -306,7 +306,7 @@ public class JobTests : GameTest
         WaitFor("ToShop");
         Run("press ToShop");
         Run("press SkipSale");
-        Browse("PrevWeapon", 1);
+        Browse("NextWeapon", 1);
         Run("press Buy");
         var log = Out.ToString();
         Assert.Contains("[analytics] Ads_Reward_Revive / State 0 / Cancel / 0", log);
@@ -325,6 +325,7 @@ public class JobTests : GameTest
         Assert.Contains("[notification] in 259200 s: The zombie army is overwhelming. / Come back and kill them all quickly.", Out.ToString());
         Run("resume");
         Assert.Empty(NotificationManager.Scheduled);
+        Assert.EndsWith("[notification] all cancelled", Out.ToString().TrimEnd());
         Run("quit");
         Assert.Equal(2, NotificationManager.Scheduled.Count);
     }

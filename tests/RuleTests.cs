@@ -30,16 +30,16 @@ public class RuleTests : GameTest
         Setting("FIREBASE_REMOTE_CONFIG", RemoteConfig);
         Load(Data(blood: 300, sellOff: "[3]"));
         Run("press Shop");
-        var screen = Browse("PrevWeapon", 3);
+        var screen = Browse("NextWeapon", 3);
         Assert.Equal(("Glove 4", "210"), (Line(screen, "Description"), Line(screen, "Price")));
         Assert.Equal("90", Line(Run("press Buy"), "TotalBlood"));
-        Assert.Equal("400", Line(Browse("PrevWeapon", 1), "Price"));
+        Assert.Equal("400", Line(Browse("NextWeapon", 1), "Price"));
         screen = Run("press Buy");
         Assert.Equal("90", Line(screen, "TotalBlood"));
         Assert.Contains("Buy", Line(screen, "buttons"));
         Assert.Equal(new[] { 0, 3 }, Database.instance.WeaponUnlock);
         Run("press Character1");
-        screen = Browse("PrevWeapon", 3);
+        screen = Browse("NextWeapon", 3);
         Assert.Equal(("Sword 4", "210"), (Line(screen, "Description"), Line(screen, "Price")));
         Assert.Equal(new[] { 0 }, Database.instance.WeaponUnlock);
     }
@@ -138,6 +138,42 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void ReviveBranches_ARevivedRunCountsDownTheSkillsAgainWithTheTrailsOn()
+    {
+        PlayerPrefs.SetInt("rated", 1);
+        Load(Data());
+        Run("wait 6");
+        Run("press Play");
+        WaitFor("[RevivePopup]");
+        var player = Object.FindObjectOfType<Player>();
+        Run("press Revive");
+        int revived = Out.ToString().Length;
+        Assert.All(player.trail, t => Assert.True(t.enabled));
+        player.Invulnerable = true;
+        Run("wait 12.5");
+        Assert.Contains("♪ Unique Skill", Out.ToString().Substring(revived));
+    }
+
+    [Fact]
+    public void DoubleBloodOffer_ShowsOnlyForARunThatEarnedBlood()
+    {
+        PlayerPrefs.SetInt("rated", 1);
+        Load(Data());
+        Run("wait 6");
+        Run("press Play");
+        Management.instance.ZombieDead(null, 0, 10);
+        WaitFor("[RevivePopup]");
+        Run("press NoThanks");
+        WaitFor("DoubleBlood");
+        Run("press DoubleBlood");
+        Run("press SkipDouble");
+        Run("press Replay");
+        WaitFor("[RevivePopup]");
+        Assert.DoesNotContain("DoubleBlood", Run("press NoThanks"));
+        Assert.DoesNotContain("DoubleBlood", WaitFor("Replay"));
+    }
+
+    [Fact]
     public void RatingBranches_LaterAfterAStarClosesOnceAndThePopupShowsOnlyOnce()
     {
         Load(Data());
@@ -157,7 +193,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void SaleOffDraw_OffersOnlyAWeaponNeitherOwnedNorDiscountedAndSkippingOpensTheShop()
+    public void SaleOffDraw_OffersOnlyAWeaponNeitherOwnedNorDiscountedAndSkippingOrNoneLeftOpensTheShop()
     {
         Setting("FIREBASE_REMOTE_CONFIG", RemoteConfig);
         Load(Data(unlock: "[0,1,3]", sellOff: "[2]"));
@@ -168,6 +204,12 @@ public class RuleTests : GameTest
         Assert.StartsWith("[ShopPanel]", Run("press SkipSale"));
         Assert.Contains("[analytics] Ads_Reward_Discount / Glove4 / Cancel / 0", Out.ToString());
         Assert.Equal(new[] { 2 }, Database.instance.WeaponSellOff);
+        Run("press CloseShop");
+        Run("press Shop");
+        Run("press WatchSale");
+        Run("press CloseShop");
+        Assert.StartsWith("[ShopPanel]", Run("press Shop"));
+        Assert.Equal(new[] { 2, 4 }, Database.instance.WeaponSellOff);
     }
 
     [Fact]

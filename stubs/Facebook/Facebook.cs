@@ -1,9 +1,10 @@
-// Stand-in for the Facebook Unity SDK: answers as the account in the JSON file named by FACEBOOK_GRAPH ({"me", "friends", "scores"}).
+// Stand-in for the Facebook Unity SDK: answers as the account in the JSON file named by FACEBOOK_GRAPH ({"me", "friends", "scores"}); a picture query gets a blank texture of the asked size.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Web;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -29,7 +30,7 @@ namespace Facebook.Unity
         public string RawResult { get; set; }
         public bool Cancelled { get; set; }
         public AccessToken AccessToken { get; set; }
-        public Texture2D Texture => null;
+        public Texture2D Texture { get; set; }
     }
 
     public class AccessToken
@@ -65,12 +66,18 @@ namespace Facebook.Unity
             var account = Account();
             string path = query.Split('?')[0].TrimEnd('/'), error = null;
             object answer = null;
+            Texture2D texture = null;
             if (!IsLoggedIn || account == null) error = "not logged in";
             else if (path == "/me") answer = account.GetValueOrDefault("me");
             else if (path == "/me/friends") answer = Data(account.GetValueOrDefault("friends"));
             else if (path == "/app/scores") answer = Data(account.GetValueOrDefault("scores"));
+            else if (path.EndsWith("/picture"))
+            {
+                var size = HttpUtility.ParseQueryString(query.Substring(query.IndexOf('?') + 1));
+                texture = new Texture2D(int.Parse(size["width"]), int.Parse(size["height"]));
+            }
             else error = "unsupported graph query: " + query;
-            var result = new Result { Error = error, RawResult = error ?? JsonSerializer.Serialize(answer) };
+            var result = new Result { Error = error, RawResult = error ?? JsonSerializer.Serialize(answer), Texture = texture };
             if (answer is Dictionary<string, object> d) result.ResultDictionary = d;
             callback?.Invoke(result);
         }

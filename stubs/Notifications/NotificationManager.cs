@@ -22,7 +22,11 @@ namespace Assets.SimpleAndroidNotifications
             return ++lastId;
         }
 
-        public static void CancelAll() => scheduled.Clear();
+        public static void CancelAll()
+        {
+            scheduled.Clear();
+            Console.Out.WriteLine("[notification] all cancelled");
+        }
         public static void CancelAllDisplayed() { }
     }
 }
