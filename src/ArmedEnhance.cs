@@ -46,6 +46,8 @@ public class ArmedEnhance : Skill
 
 	private void PowerDown(Zombie zombie = null)
 	{
+		// Nothing to restore when the boost is not on, as at a game over before any boost.
+		if (!maintainFX.activeSelf) return;
 		player.BonusAttackRange = bonusAttackRange;
 		for (var i = 0; i < player.weapon.Length; i++) player.weapon[i].transform.localScale = weapon[i];
 		maintainFX.SetActive(false);

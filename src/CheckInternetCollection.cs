@@ -25,6 +25,7 @@ public class CheckInternetCollection : MonoBehaviour {
         {
             action(true);
         }
+        www.Dispose();
     }
 
     /// <summary>
@@ -62,6 +63,12 @@ public class CheckInternetCollection : MonoBehaviour {
     /// </summary>
     void OnConnected(bool result)
     {
+        // A check started on resume while the first was pending must not init ads twice.
+        if (internetConnect)
+        {
+            return;
+        }
+
         if (result)
         {
             internetConnect = true;

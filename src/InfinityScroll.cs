@@ -56,6 +56,7 @@ public class InfinityScroll : MonoBehaviour, IDragHandler, IPointerUpHandler, IP
     public void Display(Equipment equipment, int index) {
         itemSelect = index;
         this.equipment = equipment;
+        itemIndex.Clear();
 
         for(var i = index - content.childCount / 2; i <= index + content.childCount / 2; i++) {
             if(i < 0) {
@@ -179,9 +180,14 @@ public class InfinityScroll : MonoBehaviour, IDragHandler, IPointerUpHandler, IP
     }
 
     /// <summary>
-    /// Finds the slot with the smallest signed distance from centre and scrolls it to exactly zero.
+    /// Ignored while a scroll runs; finds the slot with the smallest signed distance from centre and
+    /// scrolls it to exactly zero.
     /// </summary>
     private void Snap() {
+        if(scroll == true) {
+            return;
+        }
+
         var height = Mathf.Infinity;
 
         for(var i = 0; i < contentItem.Count; i++) {

@@ -32,6 +32,7 @@ public class MyAdvertisement : MonoBehaviour
         else if (instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         DontDestroyOnLoad(gameObject);
@@ -127,6 +128,11 @@ public class MyAdvertisement : MonoBehaviour
     private void InitAdmob()
     {
         MobileAds.Initialize(appID);
+        // Rebuilt with the interstitial ID known by now; the one from Awake had the placeholder.
+        interstitial.Destroy();
+        interstitial = new InterstitialAd(adUnitID);
+        interstitial.OnAdClosed += HandleOnAdClosed;
+        interstitial.OnAdFailedToLoad += Interstitial_OnAdFailedToLoad;
         Invoke("RequestAdmob", 3f);
     }
 
@@ -182,7 +188,8 @@ public class MyAdvertisement : MonoBehaviour
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
-        rewarded.Invoke();
+        if (rewarded != null)
+            rewarded.Invoke();
         failed = rewarded = null;
         RewardInitialize();
     }

@@ -38,7 +38,7 @@ public class Parallax : MonoBehaviour
         {
             child[i] = transform.GetChild(i);
             // Tiles are placed from world x = 0 however the parent is positioned.
-            child[i].position = Vector3.right * (i * cameraWidth);
+            child[i].position = new Vector3(i * cameraWidth, child[i].position.y, child[i].position.z);
         }
 
         firstChild = 0;
@@ -89,7 +89,7 @@ public class Parallax : MonoBehaviour
     {
         // The leftmost tile jumps to the right end; indices wrap so firstChild and lastChild
         // always stay in range.
-        child[firstChild].position = Vector3.right * (child[lastChild].position.x + cameraWidth);
+        child[firstChild].position = new Vector3(child[lastChild].position.x + cameraWidth, child[firstChild].position.y, child[firstChild].position.z);
 
         lastChild = firstChild;
         firstChild++;
@@ -103,7 +103,7 @@ public class Parallax : MonoBehaviour
     void NegativeScroll()
     {
         // Mirror of PositiveScroll: the rightmost tile jumps to the left end.
-        child[lastChild].position = Vector3.right * (child[firstChild].position.x - cameraWidth);
+        child[lastChild].position = new Vector3(child[firstChild].position.x - cameraWidth, child[lastChild].position.y, child[lastChild].position.z);
 
         firstChild = lastChild;
         lastChild--;

@@ -250,6 +250,8 @@ public class Player : MonoBehaviour
 	{
 		isAlive = true;
 		StopAllCoroutines();
+		// StopAllCoroutines also stops NoDelay, so its slide delay is restored here.
+		slideStallingTime = character.stallingTime;
 		animator.Play("Idle");
 		currentHealth = character.maxHealth;
 		Management.instance.UpdateHealthBar(character.maxHealth, currentHealth);

@@ -24,6 +24,11 @@ public class Ranking : MonoBehaviour
 		FacebookManager.onGetPlayerData += LoginComplete;
 	}
 
+	void OnDestroy()
+	{
+		FacebookManager.onGetPlayerData -= LoginComplete;
+	}
+
 	void LoginComplete()
 	{
 		string id = Database.instance.UserID;
@@ -83,6 +88,7 @@ public class Ranking : MonoBehaviour
 			rankInfoField.SetActive(true);
 		}
 
+		www.Dispose();
 		yield return null;
 	}
 
@@ -123,6 +129,7 @@ public class Ranking : MonoBehaviour
 			print(www.text);
 		}
 
+		www.Dispose();
 		yield return null;
 	}
 }

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System;
 using Firebase.RemoteConfig;
 using Firebase;
+using Firebase.Extensions;
 
 public class RemoteConfigController : MonoBehaviour
 {
@@ -54,9 +55,9 @@ public class RemoteConfigController : MonoBehaviour
         // The newest instance always replaces the static one; no duplicate is destroyed.
         instance = this;
 
-        // The continuation may run off the main thread, and both of its paths write fields and
-        // PlayerPrefs from there.
-        FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task =>
+        // The continuation runs on the main thread, as both of its paths write fields and
+        // PlayerPrefs.
+        FirebaseApp.CheckAndFixDependenciesAsync().ContinueWithOnMainThread(task =>
    {
        var dependencyStatus = task.Result;
        if (dependencyStatus == DependencyStatus.Available)
@@ -78,12 +79,16 @@ public class RemoteConfigController : MonoBehaviour
 
     private void InitData()
     {
-        // Fields first get the saved values so the ads_time default sent to Firebase is the last
-        // known one.
+        // Fields first get the saved values so the defaults sent to Firebase are the last known
+        // ones, and a failed fetch keeps them.
         LoadDefaultValue();
         System.Collections.Generic.Dictionary<string, object> defaults = new System.Collections.Generic.Dictionary<string, object>();
 
         defaults.Add("ads_time", _AdsTime);
+        defaults.Add("internet_require", _InternetRequire);
+        defaults.Add("start_ads", _StartAds);
+        defaults.Add("quit_ads", _QuitAds);
+        defaults.Add("discount_price", _DiscountPrice);
         FirebaseRemoteConfig.SetDefaults(defaults);
         Fetch();
     }
@@ -97,7 +102,7 @@ public class RemoteConfigController : MonoBehaviour
 
         System.Threading.Tasks.Task fetchTask = FirebaseRemoteConfig.FetchAsync(
             TimeSpan.Zero);
-        fetchTask.ContinueWith(task =>
+        fetchTask.ContinueWithOnMainThread(task =>
         {
             if (task.IsCanceled || task.IsFaulted)
             {

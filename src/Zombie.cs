@@ -152,10 +152,14 @@ public class Zombie : MonoBehaviour
 			if(transform.position == target)
 			{
 				canAttack = true;
+				// Only a slide ends behind the player; a knock-back stays on its side.
+				if (state == State.Slide)
+				{
+					ZombieSpawn.instance.Swap(gameObject, bothDirection);
+					bothDirection *= -1;
+				}
 				state = State.Find;
 				animator.Play("Walk");
-				ZombieSpawn.instance.Swap(gameObject, bothDirection);
-				bothDirection *= -1;
 				if (!isTutorial)
 				{
 					Tutorial.instance.WaitForNextStep();

@@ -89,21 +89,12 @@ public abstract class GameTest : IDisposable
 
     protected const string RemoteConfig = "{\"ads_time\": 3, \"internet_require\": false, \"start_ads\": true, \"quit_ads\": true, \"discount_price\": 30}";
 
-    // Loads the Game scene (after saving data when given), runs its first frame and waits for remote config to settle.
+    // Loads the Game scene (after saving data when given) and runs its first frame.
     protected string Load(string data = null)
     {
         if (data != null) PlayerPrefs.SetString("PlayerData", data);
         SceneManager.LoadScene("Game");
-        var screen = Run("wait 0");
-        Settle();
-        return screen;
-    }
-
-    // Remote config saves its values from another thread; discount_price is the last key it sets before it saves.
-    protected static void Settle()
-    {
-        for (int i = 0; i < 300 && !PlayerPrefs.HasKey("discount_price"); i++) Thread.Sleep(10);
-        Thread.Sleep(50);
+        return Run("wait 0");
     }
 
     protected static string Run(string command) => Commands.Run(command);

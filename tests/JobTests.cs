@@ -14,7 +14,6 @@ public class JobTests : GameTest
     public void Start_SplashWalksThenOpensTheGameOnTheStartPanel()
     {
         SceneManager.LoadScene("Splash");
-        Settle();
         Run("wait 0");
         Assert.Equal("Walk", ((Animator)Field(Object.FindObjectOfType<Splash>(), "zombieLoading")).stateName);
         Assert.DoesNotContain("StartPanel", Run("wait 1.5"));
@@ -184,7 +183,11 @@ public class JobTests : GameTest
         screen = Run("drag Weapons1 -120");
         Assert.Equal("Sword 2", Line(screen, "Description"));
         Assert.Equal("100", Line(screen, "Price"));
-        Assert.Equal("Sword 3", Line(Browse("NextWeapon", 1), "Description"));
+        Out.GetStringBuilder().Clear();
+        Run("press NextWeapon");
+        Run("drag Weapons1 0");
+        Assert.Equal("Sword 3", Line(Run("wait 0.5"), "Description"));
+        Assert.Equal(2, Out.ToString().Split('\n').Count(l => l == "♪ Equipment"));
         Assert.Equal("Sword 2", Line(Browse("PrevWeapon", 1), "Description"));
         Assert.Equal("900", Line(Run("press Buy"), "TotalBlood"));
         Assert.StartsWith("[StartPanel]", Run("press CloseShop"));
@@ -281,7 +284,6 @@ public class JobTests : GameTest
     {
         Setting("FIREBASE_REMOTE_CONFIG", "{\"internet_require\": true}");
         SceneManager.LoadScene("Splash");
-        Settle();
         var screen = Run("wait 2");
         while (!screen.StartsWith("[StartPanel]")) screen = Run("wait 0");
         screen = Run("wait 0");
@@ -365,6 +367,8 @@ public class JobTests : GameTest
     public void Effects_CameraFollowsAndZoomsTheBackgroundRecyclesAndEffectsReturnThemselves()
     {
         Load(Data(character: 3));
+        var ground = Object.FindObjectsOfType<Parallax>().First(p => !p.staticScroll).transform;
+        for (int i = 0; i < 3; i++) ground.GetChild(i).position = new Vector3(0, -2, 1);
         Run("press Play");
         Fight(11);
         LightningBolt bolt = null;
@@ -384,6 +388,7 @@ public class JobTests : GameTest
         Assert.Equal(20, x[1] - x[0], 3);
         Assert.Equal(20, x[2] - x[1], 3);
         Assert.InRange(camera.transform.position.x, x[0], x[2]);
+        Assert.All(Enumerable.Range(0, 3), i => Assert.Equal((-2f, 1f), (tiles.GetChild(i).position.y, tiles.GetChild(i).position.z)));
         for (int i = 0; i < 600 && !Out.ToString().Contains("♪ Death"); i++) Run("wait 0.1");
         Run("wait 0.5");
         Assert.True(camera.orthographicSize < 5);

@@ -94,6 +94,24 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void ZombieSides_AKnockedBackZombieStaysInItsSidesList()
+    {
+        Load(Data());
+        ((State)Field(ZombieSpawn.instance, "state")).properties[0].zombieSpawnRate = new[] { 0, 0, 1 };
+        Run("press Play");
+        var player = Object.FindObjectOfType<Player>();
+        player.Invulnerable = true;
+        Zombie hit = null;
+        for (int i = 0; i < 40 && hit == null; i++)
+        {
+            Fight(1);
+            hit = Object.FindObjectsOfType<Zombie>().FirstOrDefault(z => (int)Field(z, "currentHealth") == 1 && Field(z, "state").ToString() == "Find");
+        }
+        var left = (List<GameObject>)Field(ZombieSpawn.instance, "zombieL");
+        Assert.Equal(hit.transform.position.x < player.transform.position.x, left.Contains(hit.gameObject));
+    }
+
+    [Fact]
     public void Progression_DifficultyRisesWithKillsUpToTheLastLevelAndBalanceWithScore()
     {
         Load(Data());
@@ -238,7 +256,7 @@ public class RuleTests : GameTest
     {
         Load(Data());
         var config = RemoteConfigController.GetInstance();
-        Assert.Equal((3, 0, false), (config._AdsTime, config._DiscountPrice, config._QuitAds));
+        Assert.Equal((3, 20, false), (config._AdsTime, config._DiscountPrice, config._QuitAds));
         Run("wait 6");
         Run("key escape");
         Assert.True(Engine.QuitRequested);
@@ -249,14 +267,16 @@ public class RuleTests : GameTest
         PlayerPrefs.SetString("quit_ads", "True");
         Engine.Reset();
         Load(Data());
-        Assert.Equal((5, false), (RemoteConfigController.GetInstance()._AdsTime, RemoteConfigController.GetInstance()._QuitAds));
+        Assert.Equal((5, true), (RemoteConfigController.GetInstance()._AdsTime, RemoteConfigController.GetInstance()._QuitAds));
     }
 
     [Fact]
-    public void RewardedAd_CompletesOrFailsAndIsLoadedAgain()
+    public void RewardedAd_CompletesOrFailsOnceAfterTheSceneReloadsAndIsLoadedAgain()
     {
         Load();
         Run("wait 4");
+        SceneManager.LoadScene("Game");
+        Run("wait 0");
         var ads = MyAdvertisement.instance;
         int done = 0, failed = 0;
         ads.ShowReward(() => done++, () => failed++);
@@ -274,7 +294,6 @@ public class RuleTests : GameTest
         Setting("FIREBASE_REMOTE_CONFIG", "{\"internet_require\": true}");
         Online = false;
         SceneManager.LoadScene("Splash");
-        Settle();
         var screen = Run("wait 2.5");
         Assert.Equal("Error. Please check your internet connection!", Line(screen, "InternetWarning"));
         Assert.DoesNotContain("Play", Line(screen, "buttons"));

@@ -1,4 +1,4 @@
-// Stand-in for the Firebase Unity SDK (app, remote config, analytics); remote config fetches from the JSON file named by FIREBASE_REMOTE_CONFIG.
+// Stand-in for the Firebase Unity SDK (app, task extensions, remote config, analytics); remote config fetches from the JSON file named by FIREBASE_REMOTE_CONFIG.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,6 +14,19 @@ namespace Firebase
     public static class FirebaseApp
     {
         public static Task<DependencyStatus> CheckAndFixDependenciesAsync() => Task.FromResult(DependencyStatus.Available);
+    }
+}
+
+namespace Firebase.Extensions
+{
+    // The continuation is queued for the engine's main thread, which runs it in the next frame.
+    public static class TaskExtension
+    {
+        public static Task ContinueWithOnMainThread(this Task task, Action<Task> continuation) =>
+            task.ContinueWith(t => UnityEngine.Engine.mainThreadTasks.Enqueue(() => continuation(t)), TaskContinuationOptions.ExecuteSynchronously);
+
+        public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation) =>
+            task.ContinueWith(t => UnityEngine.Engine.mainThreadTasks.Enqueue(() => continuation(t)), TaskContinuationOptions.ExecuteSynchronously);
     }
 }
 

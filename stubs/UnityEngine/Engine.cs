@@ -1,9 +1,11 @@
-// Stand-in for the Unity engine: frame loop, lifecycle messages, coroutines, invokes, time, scenes, input, logging.
+// Stand-in for the Unity engine: frame loop, lifecycle messages, coroutines, invokes, main-thread tasks, time, scenes, input, logging.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -16,6 +18,8 @@ namespace UnityEngine
         internal static readonly List<Object> toDestroy = new List<Object>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal static readonly ConcurrentQueue<Action> mainThreadTasks = new ConcurrentQueue<Action>();
+        internal static Thread mainThread;
         internal static bool building, inStep;
         internal static string pendingScene;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
@@ -27,6 +31,7 @@ namespace UnityEngine
         public static void Step(float seconds)
         {
             inStep = true;
+            mainThread = Thread.CurrentThread;
             Time.frameCount++;
             Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
@@ -40,6 +45,8 @@ namespace UnityEngine
                     if (Send(b, "Start") is IEnumerator routine && b is MonoBehaviour m) StartCoroutine(m, routine);
                 }
             foreach (var b in Behaviours()) if (b.enabledCalled && b.started) Send(b, "Update");
+            while (mainThreadTasks.TryDequeue(out var task))
+                try { task(); } catch (Exception e) { Debug.LogError(e); }
             foreach (var c in coroutines.ToArray())
                 if (!c.done && c.Ready()) Advance(c);
             coroutines.RemoveAll(c => c.done);
@@ -79,6 +86,8 @@ namespace UnityEngine
             invokes.Clear();
             coroutines.Clear();
             contacts.Clear();
+            mainThreadTasks.Clear();
+            mainThread = null;
             pendingScene = null;
             building = inStep = false;
             Time.now = Time.unscaledNow = 0;
@@ -314,6 +323,8 @@ namespace UnityEngine
         public static void Log(object message) => Console.Error.WriteLine(message);
         public static void LogError(object message) => Console.Error.WriteLine(message);
     }
+
+    public class UnityException : Exception { public UnityException(string message) : base(message) { } }
 }
 
 namespace UnityEngine.SceneManagement
@@ -325,6 +336,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName)
         {
+            Engine.mainThread = Thread.CurrentThread;
             if (Engine.inStep) Engine.pendingScene = sceneName;
             else Load(sceneName);
         }

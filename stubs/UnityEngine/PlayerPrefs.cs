@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: PlayerPrefs (JSON file), JsonUtility, WWW and WWWForm (real HTTP).
+// Stand-in for the Unity engine: PlayerPrefs (JSON file, main thread only), JsonUtility, WWW and WWWForm (real HTTP).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +17,8 @@ namespace UnityEngine
 
         static JsonObject Data()
         {
+            if (Engine.mainThread != null && Engine.mainThread != System.Threading.Thread.CurrentThread)
+                throw new UnityException("PlayerPrefs can only be called from the main thread.");
             var p = Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS");
             if (string.IsNullOrEmpty(p)) p = "playerprefs.json";
             if (p != path)
@@ -66,7 +68,7 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
     }
 
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         public string text { get; } = "";
@@ -97,6 +99,8 @@ namespace UnityEngine
                 error = e.Message;
             }
         }
+
+        public void Dispose() { }
 
         static int BigEndian(byte[] b, int i) => b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3];
     }
