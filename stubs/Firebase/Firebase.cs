@@ -26,7 +26,7 @@ namespace Firebase.Extensions
             task.ContinueWith(t => UnityEngine.Engine.mainThreadTasks.Enqueue(() => continuation(t)), TaskContinuationOptions.ExecuteSynchronously);
 
         public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation) =>
-            task.ContinueWith(t => UnityEngine.Engine.mainThreadTasks.Enqueue(() => continuation(t)), TaskContinuationOptions.ExecuteSynchronously);
+            ((Task)task).ContinueWithOnMainThread(t => continuation(task));
     }
 }
 
