@@ -188,17 +188,17 @@ public class InfinityScroll : MonoBehaviour, IDragHandler, IPointerUpHandler, IP
             return;
         }
 
-        var height = Mathf.Infinity;
+        var nearest = Mathf.Infinity;
 
         for(var i = 0; i < contentItem.Count; i++) {
             var offset = content.anchoredPosition.x + contentItem[i].anchoredPosition.x;
 
-            if(Mathf.Abs(offset) < Mathf.Abs(height)) {
-                height = offset;
+            if(Mathf.Abs(offset) < Mathf.Abs(nearest)) {
+                nearest = offset;
             }
         }
 
-        target = content.anchoredPosition.x - height;
+        target = content.anchoredPosition.x - nearest;
         StartCoroutine(Scroll());
     }
 }

@@ -358,9 +358,9 @@ public class Management : MonoBehaviour
             Vector2 end = new Vector2(zombies[i].transform.position.x, zombies[i].transform.position.y);
             // The push points away from the player on the x-axis. Normalized, (-1, 1) becomes
             // about (-0.71, 0.71).
-            var index = zombies[i].transform.position.x < playerPosX ? new Vector2(-1.0f, 1.0f) : new Vector2(1.0f, 1.0f);
+            var direction = zombies[i].transform.position.x < playerPosX ? new Vector2(-1.0f, 1.0f) : new Vector2(1.0f, 1.0f);
 
-            zombies[i].Dead(index.normalized, end);
+            zombies[i].Dead(direction.normalized, end);
         }
         
         ZombieSpawn.instance.KillAllZombie();

@@ -72,7 +72,7 @@ public class ZombieSpawn : MonoBehaviour {
         pointL.position = new Vector3(-(4f + cameraHalfWidth), pointL.position.y, pointL.position.z);
     }
 
-    private List<KeyValuePair<int, int>> _temp = new List<KeyValuePair<int, int>>();
+    private List<KeyValuePair<int, int>> ratios = new List<KeyValuePair<int, int>>();
 
     private int[] temp = new int[3];
 
@@ -83,27 +83,27 @@ public class ZombieSpawn : MonoBehaviour {
     /// </summary>
     private int RatioCalculate(int[] array) {
 
-        _temp.Clear();
+        ratios.Clear();
         
         for(var i = 0; i < array.Length; i++) {
-            _temp.Add(new KeyValuePair<int, int>(i, array[i]));
+            ratios.Add(new KeyValuePair<int, int>(i, array[i]));
         }
 
-        _temp = _temp.OrderBy(o => o.Value).ToList();
+        ratios = ratios.OrderBy(o => o.Value).ToList();
 
         var total = 0;
 
-        for(var i = 0; i < _temp.Count; i++) {
-            total += _temp[i].Value;
+        for(var i = 0; i < ratios.Count; i++) {
+            total += ratios[i].Value;
         }
 
         var random = Range(0, total);
 
-        for(var i = 0; i < _temp.Count; i++) {
-            if(random < _temp[i].Value) {
-                return _temp[i].Key;
+        for(var i = 0; i < ratios.Count; i++) {
+            if(random < ratios[i].Value) {
+                return ratios[i].Key;
             } else {
-                random -= _temp[i].Value;
+                random -= ratios[i].Value;
             }
         }
 
