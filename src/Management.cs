@@ -338,7 +338,7 @@ public class Management : MonoBehaviour
         // score. For scoreMonster 10, characterScore 20 and bonusScore 30: 10 * 50 / 100 = 5, so
         // result is 15. The score grows by 45 and blood by 15. The cast to int truncates any
         // fraction.
-        int bonus = (int)((float)scoreMonster * (float)(characterScore + bonusScore) / 100.0f);
+        int bonus = (int)((float)scoreMonster * (characterScore + bonusScore) / 100.0f);
         int result = scoreMonster + bonus;
         score += result * 3;
         blood += result;
@@ -372,10 +372,9 @@ public class Management : MonoBehaviour
         ActiveButtonOnCountUpDone(false);
 
         int bestScore = Database.instance.Score;
-        int totalBlood = Database.instance.Blood;
         // The run's blood is banked once here. DoubleBloodDone adds the same amount again, so the
         // player ends with twice the run's blood.
-        Database.instance.Blood = totalBlood + blood;
+        Database.instance.Blood += blood;
 
         if (score > bestScore)
         {
@@ -401,7 +400,6 @@ public class Management : MonoBehaviour
         StartCoroutine(CountUp(resultBlood, blood, 1.0f));
 
         string className  = string.Empty;
-        string weaponName = string.Empty;
 
         switch (characterSelect)
         {
@@ -536,8 +534,7 @@ public class Management : MonoBehaviour
 
     private void DoubleBloodDone()
     {
-        int totalBlood = Database.instance.Blood;
-        Database.instance.Blood = totalBlood + blood;
+        Database.instance.Blood += blood;
 
         // Only the label is doubled. The extra blood was already added to the stored total just
         // above.

@@ -333,7 +333,6 @@ public class Player : MonoBehaviour
 
 		slowEffect.SetActive(true);
 
-		Zombie[] zombies = FindObjectsOfType<Zombie>();
 		Management.instance.GlobleSlowDown(80, 7);
 
 		StartCoroutine(NoDelay(7));
@@ -355,7 +354,7 @@ public class Player : MonoBehaviour
 		while (count != 0)
 		{
 			--count;
-			Management.instance.UniqueSkillCooldown((float)count / (float)cooldown);
+			Management.instance.UniqueSkillCooldown((float)count / cooldown);
 			yield return new WaitForSeconds(1f);
 		}
 
@@ -375,7 +374,7 @@ public class Player : MonoBehaviour
 		while (count != 0)
 		{
 			--count;
-			Management.instance.WeaponSkillCooldown((float)count/(float)cooldown);
+			Management.instance.WeaponSkillCooldown((float)count/cooldown);
 			yield return new WaitForSeconds(1f);
 		}
 

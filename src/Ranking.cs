@@ -99,8 +99,7 @@ public class Ranking : MonoBehaviour
 
 	void LoadImage(string id, RawImage img)
 	{
-		string fbid = id;
-		string url = "https://graph.facebook.com" + GraphUtil.GetPictureQuery(fbid, 64, 64);
+		string url = "https://graph.facebook.com" + GraphUtil.GetPictureQuery(id, 64, 64);
 		StartCoroutine(GraphUtil.LoadImgEnumerator(url, (Texture2D pictureTexture) =>
 		{
 			if (pictureTexture != null)
